@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BlockModelSerializerManaged;
 using BlockModelSerializerManaged.JSONParsable;
-using LORRAVIA.BlockModel;
+using RFC.BlockModel;
 namespace Slide3BlockModel
 {
   public static class FileWriterHelper

@@ -1,7 +1,7 @@
-using LORRAVIA.BlockModel;
+using RFC.BlockModel;
 using System.Collections.Generic;
-using static LORRAVIA.BlockModel.BlockModelDataType;
-using static LORRAVIA.BlockModel.DataTypeNameSet;
+using static RFC.BlockModel.BlockModelDataType;
+using static RFC.BlockModel.DataTypeNameSet;
 
 namespace Slide3BlockModel
 {

@@ -1,4 +1,4 @@
-using LORRAVIA.BlockModel;
+using RFC.BlockModel;
 
 namespace Slide3BlockModel
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LORRAVIA.BlockModel;
+using RFC.BlockModel;
 
 namespace Slide3BlockModel
 {

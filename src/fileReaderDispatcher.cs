@@ -2,7 +2,7 @@ using BlockModelSerializerManaged;
 using RFC.BlockModel;
 using System.Collections.Generic;
 using System.Linq;
-using static BlockModelSerializerManaged.JSONParsable;
+using BlockModelSerializerManaged.JSONParsable;
 using static RFC.BlockModel.BlockModelDataType;
 
 namespace Slide3BlockModel
