@@ -35,7 +35,9 @@ namespace Slide3BlockModel
                 matInThisModel[map.Value] = map.Key;
               }
             }
-            matInThisModel.RemoveAll(s => s == null); // May have nulls if there are values in the parent object that weren't used by this BM
+            // May have nulls if there are values in the parent object that weren't used by this BM;
+            // only the trailing ones are dropped, so each name keeps its remapped ID as its index.
+            matInThisModel = matInThisModel.Take(matInThisModel.FindLastIndex(s => s != null) + 1).ToList();
             dims.Add(new dimensionInt16StringRemapped(asStringV, matInThisModel, materialIDRemapper, dt.DataName));
           }
           else

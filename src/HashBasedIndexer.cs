@@ -52,12 +52,12 @@ namespace Slide3BlockModel
 
 		public override IEnumerable<(int, int, int)> IndicesInQuery()
 		{
-			return this.mainQuery.IndicesInQuery().Concat(this.indices);
+			return (this.mainQuery?.IndicesInQuery() ?? Enumerable.Empty<(int, int, int)>()).Concat(this.indices);
 		}
 
 		public override bool IsIndexInQuery(in (int, int, int) index)
 		{
-			return this.mainQuery.IsIndexInQuery(index) || this.indices.Contains(index);
+			return (this.mainQuery?.IsIndexInQuery(index) ?? false) || this.indices.Contains(index);
 		}
 	}
 }

@@ -331,6 +331,12 @@ namespace Slide3BlockModel
 				return ret;
 			}
 
+			// Codes are stored as bytes and 255 marks an empty cell, so a 256th name has no code.
+			if (this.largestIndexInStringSet >= 255)
+			{
+				throw new InvalidOperationException("A material column holds at most 255 distinct names.");
+			}
+
 			this.stringsInSet.Add(inputName, this.largestIndexInStringSet);
 			this.strings.Add(inputName);
 			this.largestIndexInStringSet++;

@@ -70,8 +70,9 @@ namespace Slide3BlockModel
 								stringToInt[m.Value] = m.Key;
 							}
 						}
-						// Drops any slots that no non-negative key filled.
-						intToString.RemoveAll(s => s == null);
+						// Drops the trailing slots that no non-negative key filled; an unfilled slot
+						// before the last name stays, so each name keeps its key as its index.
+						intToString = intToString.Take(intToString.FindLastIndex(s => s != null) + 1).ToList();
 					}
 				}
 			}

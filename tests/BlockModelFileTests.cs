@@ -11,7 +11,7 @@ public class BlockModelFileTests : IDisposable
 {
 	readonly string fileName = Path.GetTempFileName();
 	readonly Slide3BlockModelDataTypeNames names = Slide3BlockModelDataTypeNamesSingleton.Instance;
-	readonly Dictionary<string, short> remapper = new Dictionary<string, short> { { "Granite", 0 }, { "Shale", 1 } };
+	readonly Dictionary<string, short> remapper = new Dictionary<string, short> { { "Granite", 0 }, { "Unused", -1 }, { "Shale", 2 } };
 
 	public void Dispose()
 	{
@@ -75,7 +75,7 @@ public class BlockModelFileTests : IDisposable
 		dimensions.Single(d => (string)d["dimensionMeta"]["dataTypeName"] == "UCS")["dimensionMeta"]["dataTypeName"] = "Unknown";
 		File.WriteAllText(this.fileName, file.ToString());
 
-		var read = FileWriterHelper.ReadBlockModel(this.fileName, new Dictionary<short, string> { { 0, "Basalt" }, { 1, "Clay" } });
+		var read = FileWriterHelper.ReadBlockModel(this.fileName, new Dictionary<short, string> { { -1, "None" }, { 0, "Basalt" }, { 2, "Clay" } });
 
 		Assert.Equal(new[] { "Material", "GSI" }, read.GetAllDataTypes().Select(d => d.DataName.Name));
 		var material = Column<MaterialExample>(read, "Material");
