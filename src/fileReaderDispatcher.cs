@@ -13,12 +13,12 @@ namespace Slide3BlockModel
 	/// </summary>
 	public class FileReaderDispatcher : BlockModelFileReaderDispatcher
 	{
-		private readonly Slide3BlockModelDataTypeFactory dataTypeFactor;
+		private readonly Slide3BlockModelDataTypeFactory dataTypeFactory;
 		private readonly Dictionary<short, string> matMap;
 
-		public FileReaderDispatcher(Slide3BlockModelDataTypeFactory dataTypeFactor, Dictionary<short, string> matMap)
+		public FileReaderDispatcher(Slide3BlockModelDataTypeFactory dataTypeFactory, Dictionary<short, string> matMap)
 		{
-			this.dataTypeFactor = dataTypeFactor;
+			this.dataTypeFactory = dataTypeFactory;
 			this.matMap = matMap;
 		}
 
@@ -51,10 +51,8 @@ namespace Slide3BlockModel
 					if (header.arbitraty != "null")
 					{
 						var o = Newtonsoft.Json.Linq.JObject.Parse(header.arbitraty);
-						var astoin = o["stringToInt"];
-						var intosa = o["intToString"];
-						stringToInt = astoin.ToObject<Dictionary<string, short>>();
-						intToString = intosa.ToObject<List<string>>();
+						stringToInt = o["stringToInt"].ToObject<Dictionary<string, short>>();
+						intToString = o["intToString"].ToObject<List<string>>();
 					}
 					else
 					{
@@ -77,7 +75,7 @@ namespace Slide3BlockModel
 				}
 			}
 			
-			this.builders = this.dataTypeFactor.GetDataTypeBuilders(dataTypes).ToList();
+			this.builders = this.dataTypeFactory.GetDataTypeBuilders(dataTypes).ToList();
 
 			var ret = new List<DimHandler>();
 			foreach(var dim in this.builders)
@@ -99,10 +97,10 @@ namespace Slide3BlockModel
 				{
 					ret.Add(new dimensionInt(asInt, dim.DataName.Name));
 				}
-				else if (dim is BlockModelDataType<double>.BlockModelDataTypeCreatorGeneric asdouble)
+				else if (dim is BlockModelDataType<double>.BlockModelDataTypeCreatorGeneric asDouble)
 				{
 					// Builders of any other value type get no handler.
-					ret.Add(new dimensionDouble(asdouble, dim.DataName.Name));
+					ret.Add(new dimensionDouble(asDouble, dim.DataName.Name));
 				}
 
 			}
