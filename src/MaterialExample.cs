@@ -257,8 +257,8 @@ namespace Slide3BlockModel
 
 		public override string GetValue(in (int, int, int) index)
 		{
-			var swoppedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
-			if (this.dataStore.TryGetValue(swoppedIndex, out var subVals))
+			var squashedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
+			if (this.dataStore.TryGetValue(squashedIndex, out var subVals))
 			{
 				if (subVals.Get(index, out byte matCode))
 				{
@@ -271,23 +271,23 @@ namespace Slide3BlockModel
 
 		public override IEnumerable<(int, int, int)> IndicesInQuery()
 		{
-			return this.dataStore.Keys.SelectMany(swoppedIndex => this.dataStore[swoppedIndex].indsFromSquashedInd(swoppedIndex));
+			return this.dataStore.Keys.SelectMany(squashedIndex => this.dataStore[squashedIndex].indsFromSquashedInd(squashedIndex));
 		}
 
 		public override bool IsIndexInQuery(in (int, int, int) index)
 		{
-			var swoppedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
-			if (this.dataStore.TryGetValue(swoppedIndex, out var subVals))
+			var squashedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
+			if (this.dataStore.TryGetValue(squashedIndex, out var subVals))
 			{
-				return subVals.Get(index, out byte matDoesExist);
+				return subVals.Get(index, out _);
 			}
 			return false;
 		}
 
 		public override bool TryGetValue(in (int, int, int) index, out string ret)
 		{
-			var swoppedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
-			if (this.dataStore.TryGetValue(swoppedIndex, out var subVals))
+			var squashedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
+			if (this.dataStore.TryGetValue(squashedIndex, out var subVals))
 			{
 				if(subVals.Get(index, out byte matCode)){
 					ret = GetStringFromInt(matCode);
@@ -302,20 +302,20 @@ namespace Slide3BlockModel
 		{
 			// Looking up the code registers a new name first, so the name then appears in
 			// GetAllValueOptions.
-			var strInt = GetIntFromString(dataIn);
-			var swoppedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
-			if (this.dataStore.TryGetValue(swoppedIndex, out var subVals))
+			var matCode = GetIntFromString(dataIn);
+			var squashedIndex = (properFloorDiv2(index.Item1), properFloorDiv2(index.Item2), properFloorDiv2(index.Item3));
+			if (this.dataStore.TryGetValue(squashedIndex, out var subVals))
 			{
 				// Writing to an existing group overwrites any earlier code for that cell.
-				subVals.Set(index, (byte)strInt);
+				subVals.Set(index, (byte)matCode);
 			}
 			else
 			{
 				// The first cell written in a group creates the group; its other seven cells start
 				// empty.
-				var gened = new InternalBlock();
-				gened.Set(index, (byte)strInt);
-				this.dataStore[swoppedIndex] = gened;
+				var newBlock = new InternalBlock();
+				newBlock.Set(index, (byte)matCode);
+				this.dataStore[squashedIndex] = newBlock;
 			}
 
 		}
