@@ -14,14 +14,14 @@ namespace Slide3BlockModel
 		{
 			this.enumerator = queryToUse.IndicesInQuery().GetEnumerator();
 		}
-		System.Collections.Generic.IEnumerator<(int, int, int)> enumerator;
+		IEnumerator<(int, int, int)> enumerator;
 
 		bool HasTestMovedIterator = false;
 		public override Index GetNextIndex()
 		{
 			if (!HasTestMovedIterator)
 			{
-				var ret = enumerator.MoveNext();
+				enumerator.MoveNext();
 			}
 			var inds = enumerator.Current;
 			return new Index(inds.Item1, inds.Item2, inds.Item3);

@@ -31,10 +31,10 @@ namespace Slide3BlockModel
 
 		public override bool GetDimGen(Index ind, out short dataOut)
 		{
-			var ret = bm.TryGetValue((ind.i, ind.j, ind.k), out string dataToCast);
+			var ret = bm.TryGetValue((ind.i, ind.j, ind.k), out string materialID);
 			// A name missing from stringToIndex throws KeyNotFoundException. An empty cell gives 0
 			// and returns false.
-			dataOut = ret ? this.materialIDToInd[dataToCast] : default(short);
+			dataOut = ret ? this.materialIDToInd[materialID] : default(short);
 			return ret;
 		}
 
@@ -42,8 +42,7 @@ namespace Slide3BlockModel
 		{
 			// The file code indexes the list directly, so a code outside 0 to Count-1 throws
 			// ArgumentOutOfRangeException.
-			var dataToCast = this.intToMaterialID[data];
-			this.creator.AddDataGeneric(dataToCast, (ind.i, ind.j, ind.k));
+			this.creator.AddDataGeneric(this.intToMaterialID[data], (ind.i, ind.j, ind.k));
 		}
 	}
 }
