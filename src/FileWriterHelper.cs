@@ -99,11 +99,10 @@ namespace Slide3BlockModel
       // for each column name.
       FileReaderDispatcher builderGenerator = new FileReaderDispatcher(new Slide3BlockModelDataTypeFactory(Slide3BlockModelDataTypeNamesSingleton.Instance), matMap);
       reader.ReadFile(builderGenerator);
-      var dtBuilders = builderGenerator.Builders;
       return new BlockModelNew(
         coordSys,
         new HashBasedIndexer(),
-        dtBuilders.Select(x => x.BuildDataType())
+        builderGenerator.Builders.Select(x => x.BuildDataType())
         );
     }
   }
